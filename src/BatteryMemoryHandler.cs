@@ -5,6 +5,7 @@ using CommLayer;
 using CommLayerInterface;
 using FeatureGenerics;
 using NetworkLayout;
+using FeatureSelfContainedEmergency;
 
 /// <summary>
 /// Reads the control memory bank into the feature tables and writes values back to it, unlocking
@@ -22,7 +23,7 @@ internal class BatteryMemoryHandler : SelfContainedEmergencyScript
             (UInt16)Memory.Control
         };
 	}
-	protected override void OnValuesRequired(NetworkNode node)
+	protected override void RequestStatusUpdate(NetworkNode node)
 	{
 		// The whole control memory is read in one request, and the reply is handled by
 		// HandleMessage.
@@ -47,7 +48,7 @@ internal class BatteryMemoryHandler : SelfContainedEmergencyScript
 	{
 		UnlockMemoryBank((UInt16)Memory.Control, node);
         WriteMemoryBank((UInt16)Memory.Control,
-                        Addresses.ADVANCED_LIGHT_ADDR,
+                        Addresses.START_BATTERY_CAPACITY_ADDR,
                         new byte[1]{ value },
                         node);
 		LockMemoryBank((UInt16)Memory.Control, node);
@@ -56,12 +57,12 @@ internal class BatteryMemoryHandler : SelfContainedEmergencyScript
 	{
 		UnlockMemoryBank((UInt16)Memory.Control, node);
         WriteMemoryBank((UInt16)Memory.Control,
-                        Addresses.START_BATTERY_CAPACITY_ADDR,
+                        Addresses.START_BATTERY_TYPE_ADDR,
                         new byte[1]{ value },
                         node);
 		LockMemoryBank((UInt16)Memory.Control, node);
 	}
-    protected override void ProcessEmergencyMessage(CommunicationMessage message)
+    protected override void HandleMessage(CommunicationMessage message)
 	{
 		// Each field is read from the message data at its control memory address. A reply shorter
 		// than the highest address used throws an IndexOutOfRangeException.

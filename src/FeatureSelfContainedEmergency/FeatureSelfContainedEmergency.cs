@@ -32,7 +32,7 @@ namespace FeatureSelfContainedEmergency
 			// Only the one script name is served; any other id gives null.
 			switch (scriptId)
 			{
-				case SelfContainedEmergencyScript.SelfContainedEmergencyScriptName: return new SelfContainedEmergencyScript(commManager);
+				case SelfContainedEmergencyScript.SelfContainedEmergencyScriptName: return new BatteryMemoryHandler(commManager);
 				
 				default: return null;
 			}

@@ -1,4 +1,5 @@
 using System.Data;
+using System.Threading;
 using FeatureGenerics.Scripts;
 using NetworkLayout;
 using Utility;
@@ -14,6 +15,8 @@ namespace FeatureSelfContainedEmergency
     /// </summary>
     abstract class SelfContainedEmergencyScript : FeatureScript
     {
+        internal const string SelfContainedEmergencyScriptName = "SelfContainedEmergencyScript";
+
         protected SelfContainedEmergencyScript(ICommunicationManager commManager) :
             base(commManager, default(CancellationToken))
         {

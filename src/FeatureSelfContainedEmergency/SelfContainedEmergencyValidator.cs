@@ -21,9 +21,9 @@ namespace FeatureSelfContainedEmergency
                     string.Format(FeatureGenerics.FeatureGenericStrings.Validator_IncorrectModelProvided,
                         "SelfContainedEmergencyViewModelData"));
 
-            // Checks run only when the model reports itself invalid; each failing rule marks its
-            // own field with HasErrors and a message instead of throwing.
-            if (!concreteViewModel.IsValid)
+            // The rules run on a model that has passed the per-field checks; each failing rule
+            // marks its own field with HasErrors and a message instead of throwing.
+            if (concreteViewModel.IsValid)
                 ModelIsValid(concreteViewModel);
         }
 
@@ -157,12 +157,12 @@ namespace FeatureSelfContainedEmergency
         {
             var selectedBatteryType = concreteViewModel.EmBatteryType.Value;
 
-            if (selectedBatteryType == (byte)BatteryType.BatteryTypeNimh
+            if (selectedBatteryType == (byte)BatteryType.Nimh
                 && SelfContainedEmergencyViewModelDefaults.BatteryCapacityForNimhDefaults.ContainsKey(
                     concreteViewModel.EmBatteryCapacity.Value))
                 return true;
 
-            if (selectedBatteryType == (byte)BatteryType.BatteryTypeNmc
+            if (selectedBatteryType == (byte)BatteryType.Nmc
                 && SelfContainedEmergencyViewModelDefaults.BatteryCapacityForNmcDefaults.ContainsKey(
                     concreteViewModel.EmBatteryCapacity.Value))
                 return true;

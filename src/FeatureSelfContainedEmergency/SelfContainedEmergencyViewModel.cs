@@ -34,7 +34,7 @@ namespace FeatureSelfContainedEmergency
             UnsubscribeEvents();
             var modelType = model as SelfContainedEmergencyViewModelData;
             if (modelType == null)
-                throw new ArgumentException(Properties.Strings.SelfContainedEmergencyViewModel_Copy);
+                throw new ArgumentException(Strings.SelfContainedEmergencyViewModel_Copy);
 
             base.Copy(model);
 

@@ -20,6 +20,9 @@ namespace FeatureSelfContainedEmergency
 
         private const byte DURATION_TEST_ACCEPTANCE_TIME_AUSTRALIA_DEFAULT = 90;
 
+        public const byte BatteryTypeLfp = (byte)BatteryType.Lfp;
+        public const byte SelfTestModeFixedMode = 2;
+
         /// <summary>
         /// The dictionary must be built before the delegates are set and before
         /// InitializeParameterDefaults runs, since the Em* properties index into Parameters and

@@ -171,5 +171,11 @@ namespace FeatureSelfContainedEmergency {
                 return ResourceManager.GetString(StringLookup.cp(38220), resourceCulture);
             }
         }
+        
+        internal static string SelfContainedEmergencyViewModel_Copy {
+            get {
+                return ResourceManager.GetString("SelfContainedEmergencyViewModel_Copy", resourceCulture);
+            }
+        }
     }
 }
