@@ -179,10 +179,10 @@ public class FeatureSelfContainedEmergencyTests
         Assert.Equal(Values(device), Values(model));
         Assert.False(model.EnableManualSelection);
         Assert.True(model.BatteryTypeConfigurableProperty);
-        Assert.Equal(2, changes);
+        Assert.Equal(1, changes);
 
         model.EmRegion.Value = 1;
-        Assert.Equal(3, changes);
+        Assert.Equal(2, changes);
         Assert.Throws<ArgumentException>(() => model.Copy(new OtherViewModel()));
     }
 

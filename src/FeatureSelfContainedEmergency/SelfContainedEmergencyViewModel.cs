@@ -29,12 +29,12 @@ namespace FeatureSelfContainedEmergency
 
         public override void Copy(FeatureViewModel model)
         {
-            // Events are detached before the type check, so a wrong model type throws and leaves
-            // this instance unsubscribed.
-            UnsubscribeEvents();
+            // The type is checked before events are detached, so a wrong model type throws and
+            // leaves this instance subscribed.
             var modelType = model as SelfContainedEmergencyViewModelData;
             if (modelType == null)
                 throw new ArgumentException(Strings.SelfContainedEmergencyViewModel_Copy);
+            UnsubscribeEvents();
 
             base.Copy(model);
 

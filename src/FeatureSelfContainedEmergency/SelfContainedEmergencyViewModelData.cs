@@ -136,7 +136,7 @@ namespace FeatureSelfContainedEmergency
 
         /// <summary>
         /// Casts without a type check, so passing another FeatureViewModel type throws
-        /// InvalidCastException; listeners are notified only after all fields are copied.
+        /// InvalidCastException; the derived view model raises the change notification.
         /// </summary>
         public override void Copy(FeatureViewModel model) // From Device to UI
         {
@@ -146,7 +146,6 @@ namespace FeatureSelfContainedEmergency
             EnableManualSelection = model2.EnableManualSelection;
             BatteryTypeProperty = model2.BatteryTypeProperty;
             BatteryTypeConfigurableProperty = model2.BatteryTypeConfigurableProperty;
-            InvokeViewModelChanged();
         }
 
         /// <summary>
