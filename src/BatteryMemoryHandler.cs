@@ -66,21 +66,21 @@ internal class BatteryMemoryHandler : SelfContainedEmergencyScript
 	{
 		// Each field is read from the message data at its control memory address. A reply shorter
 		// than the highest address used throws an IndexOutOfRangeException.
-		byte powerSource = message.Data[Addresses.POWER_SOURCE_ADDR];
+		byte outputPowerPct = message.Data[Addresses.OUTPUT_POWER_PCT_ADDR];
 		byte startBatteryType = message.Data[Addresses.START_BATTERY_TYPE_ADDR];
-		byte advancedLed = message.Data[Addresses.ADVANCED_LIGHT_ADDR];
+		byte region = message.Data[Addresses.REGION_ADDR];
 		byte startBatteryCapacity = message.Data[Addresses.START_BATTERY_CAPACITY_ADDR];
-		byte lineControlState = message.Data[Addresses.LINE_CONTROL_STATE_ADDR];
-        byte testState = message.Data[Addresses.TEST_STATE_ADDR];
-        byte alarmAlertActivationStatus = message.Data [Addresses.ALARM_ALERT_ACTIVATION_STATUS_ADDR];
-		byte aspiratorPosition = message.Data[Addresses.ASPIRATOR_POSITION_ADDR];
+		byte durationTestAcceptTime = message.Data[Addresses.DURATION_TEST_ACCEPT_TIME_ADDR];
+        byte selfTestMode = message.Data[Addresses.SELF_TEST_MODE_ADDR];
+        byte functionTestInterval = message.Data [Addresses.FUNCTION_TEST_INTERVAL_ADDR];
+		byte durationTestInterval = message.Data[Addresses.DURATION_TEST_INTERVAL_ADDR];
 
 		// Rows.Add takes values by position, so this order must match the column order of the
 		// Values table. Battery type and capacity are kept out of it and each gets its own
 		// single-column table.
 		FeatureData[FeatureSet.SelfContainedEmergency.Values].Rows.Add(
-            powerSource, advancedLed,
-            lineControlState, testState, alarmAlertActivationStatus,aspiratorPosition );
+            outputPowerPct, region,
+            durationTestAcceptTime, selfTestMode, functionTestInterval,durationTestInterval );
         FeatureData[FeatureSet.SelfContainedEmergency.EmBatteryCapacity].Rows.Add(startBatteryCapacity);
 		FeatureData[FeatureSet.SelfContainedEmergency.EmBatteryType].Rows.Add(startBatteryType);
 	}

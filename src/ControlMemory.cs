@@ -18,12 +18,12 @@ internal static class Addresses
 	internal const int CONTROL_MEMORY_INITIAL_ADDR = 0;
 	internal const int CONTROL_MEMORY_SIZE = 8;
 
-	internal const int POWER_SOURCE_ADDR = 0;
-	internal const int ADVANCED_LIGHT_ADDR = 1;
-	internal const int LINE_CONTROL_STATE_ADDR = 2;
-	internal const int TEST_STATE_ADDR = 3;
-	internal const int ALARM_ALERT_ACTIVATION_STATUS_ADDR = 4;
-	internal const int ASPIRATOR_POSITION_ADDR = 5;
+	internal const int OUTPUT_POWER_PCT_ADDR = 0;
+	internal const int REGION_ADDR = 1;
+	internal const int DURATION_TEST_ACCEPT_TIME_ADDR = 2;
+	internal const int SELF_TEST_MODE_ADDR = 3;
+	internal const int FUNCTION_TEST_INTERVAL_ADDR = 4;
+	internal const int DURATION_TEST_INTERVAL_ADDR = 5;
 	internal const int START_BATTERY_TYPE_ADDR = 6;
 	internal const int START_BATTERY_CAPACITY_ADDR = 7;
 }
