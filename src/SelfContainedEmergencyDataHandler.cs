@@ -182,9 +182,9 @@ class SelfContainedEmergencyDataHandler : FeatureDataHandlerBase, IFileDataHandl
 		var emergencyScript = Script as SelfContainedEmergencyScript;
 		if (emergencyScript != null)
 		{
-			// Reading resets the node state; values arrive later through
+			// Reading clears the cached tables; values arrive later through
 			// HandleFeatureDataReceived.
-			ExecuteReadWriteFunction(() => { emergencyScript.ResetNodeState(ReadNode); }, FeatureSet.SelfContainedEmergency.Values);
+			ExecuteReadWriteFunction(() => { emergencyScript.ReadValues(ReadNode); }, FeatureSet.SelfContainedEmergency.Values);
 		}
 	}
 
@@ -195,7 +195,7 @@ class SelfContainedEmergencyDataHandler : FeatureDataHandlerBase, IFileDataHandl
 		{
 			// The six setup values go in one write; capacity and type are written separately and
 			// only when the model allows them.
-			ExecuteReadWriteFunction(() => { emergencyScript.WriteValues(seMergencyValuesDataToBytes(), WriteNode); }, FeatureSet.SelfContainedEmergency.Values);
+			ExecuteReadWriteFunction(() => { emergencyScript.WriteValues(EmergencyValuesDataToBytes(), WriteNode); }, FeatureSet.SelfContainedEmergency.Values);
 			if (Model.EnableManualSelection)
 			{
 				ExecuteReadWriteFunction(() => { emergencyScript.WriteBatteryCapacity(Model.EmBatteryCapacity.Value, WriteNode); }, FeatureSet.SelfContainedEmergency.EmBatteryCapacity);
@@ -246,7 +246,7 @@ class SelfContainedEmergencyDataHandler : FeatureDataHandlerBase, IFileDataHandl
 	/// The byte order here, 0 to 5, must match what WriteValues sends to the node: power, region,
 	/// acceptance time, self-test mode, function test interval, duration test interval.
 	/// </summary>
-	private byte[] seMergencyValuesDataToBytes()
+	private byte[] EmergencyValuesDataToBytes()
 	{
 		byte[] payload = new byte[6];
 

@@ -42,7 +42,7 @@ namespace FeatureSelfContainedEmergency
 
         }
 
-        internal void ResetNodeState(NetworkNode node)
+        internal void ReadValues(NetworkNode node)
         {
             FeatureData[FeatureSet.SelfContainedEmergency.Values].Clear();
             FeatureData[FeatureSet.SelfContainedEmergency.EmBatteryCapacity].Clear();

@@ -24,10 +24,10 @@ namespace FeatureSelfContainedEmergency
             // The rules run on a model that has passed the per-field checks; each failing rule
             // marks its own field with HasErrors and a message instead of throwing.
             if (concreteViewModel.IsValid)
-                ModelIsValid(concreteViewModel);
+                ValidateRules(concreteViewModel);
         }
 
-        internal static void ValidateModelType(FeatureViewModel viewModel)
+        internal static void CorrectViewModel(FeatureViewModel viewModel)
         {
             if (viewModel == null)
                 throw new ArgumentException(FeatureGenerics.FeatureGenericStrings.Validator_ViewModelIsNull);
@@ -44,7 +44,7 @@ namespace FeatureSelfContainedEmergency
             ApplyDefaults(concreteViewModel);
         }
 
-        private static void ModelIsValid(SelfContainedEmergencyViewModelData concreteViewModel)
+        private static void ValidateRules(SelfContainedEmergencyViewModelData concreteViewModel)
         {
             // SelfTestMode Region Indirect check.
             if (concreteViewModel.EmRegion.Value == (byte)Region.Au)

@@ -33,7 +33,7 @@ namespace FeatureSelfContainedEmergency
             InitializeParameterDictionary();
 
             ValidateModelDelegate = SelfContainedEmergencyValidator.ValidateViewModel;
-            CorrectModelDelegate = SelfContainedEmergencyValidator.ValidateModelType;
+            CorrectModelDelegate = SelfContainedEmergencyValidator.CorrectViewModel;
 
             InitializeParameterDefaults();
         }
@@ -44,7 +44,7 @@ namespace FeatureSelfContainedEmergency
             InitializeParameterDictionary();
 
             ValidateModelDelegate = SelfContainedEmergencyValidator.ValidateViewModel;
-            CorrectModelDelegate = SelfContainedEmergencyValidator.ValidateModelType;
+            CorrectModelDelegate = SelfContainedEmergencyValidator.CorrectViewModel;
 
             base.Copy(model);
             // base.Copy handles only the base part, so the three extra properties must be copied
