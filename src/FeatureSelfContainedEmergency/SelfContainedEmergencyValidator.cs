@@ -54,7 +54,7 @@ namespace FeatureSelfContainedEmergency
                 if (concreteViewModel.EmDurationTestAcceptTime.Value != concreteViewModel.DurationTestAustraliaDefault)
                 {
                     concreteViewModel.EmDurationTestAcceptTime.StatusMessage =
-                        Strings.LocalizedText17;
+                        Strings.Validator_DurationTestAcceptTimeAustralia;
                     concreteViewModel.EmDurationTestAcceptTime.Status = ParameterStatus.HasErrors;
                 }
 
@@ -70,7 +70,7 @@ namespace FeatureSelfContainedEmergency
             if (!IsValidForTable(concreteViewModel))
             {
                 concreteViewModel.EmBatteryCapacity.StatusMessage =
-                    Strings.LocalizedText16;
+                    Strings.Validator_BatteryCapacityInvalidForType;
                 concreteViewModel.EmBatteryCapacity.Status = ParameterStatus.HasErrors;
             }
         }
@@ -87,7 +87,7 @@ namespace FeatureSelfContainedEmergency
                     concreteViewModel.FunctionTestIntervalFixedMode)
                 {
                     concreteViewModel.EmFunctionTestInterval.StatusMessage =
-                        Strings.LocalizedText19;
+                        Strings.Validator_FunctionTestIntervalFixedMode;
                     concreteViewModel.EmFunctionTestInterval.Status = ParameterStatus.HasErrors;
                 }
 
@@ -95,7 +95,7 @@ namespace FeatureSelfContainedEmergency
                     concreteViewModel.DurationTestIntervalFixedMode)
                 {
                     concreteViewModel.EmDurationTestInterval.StatusMessage =
-                        Strings.LocalizedText18;
+                        Strings.Validator_DurationTestIntervalFixedMode;
                     concreteViewModel.EmDurationTestInterval.Status = ParameterStatus.HasErrors;
                 }
             }

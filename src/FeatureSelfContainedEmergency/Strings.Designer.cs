@@ -136,25 +136,25 @@ namespace FeatureSelfContainedEmergency {
             }
         }
         
-        internal static string LocalizedText16 {
+        internal static string Validator_BatteryCapacityInvalidForType {
             get {
                 return ResourceManager.GetString(StringLookup.cp(37939), resourceCulture);
             }
         }
         
-        internal static string LocalizedText17 {
+        internal static string Validator_DurationTestAcceptTimeAustralia {
             get {
                 return ResourceManager.GetString(StringLookup.cp(38367), resourceCulture);
             }
         }
         
-        internal static string LocalizedText18 {
+        internal static string Validator_DurationTestIntervalFixedMode {
             get {
                 return ResourceManager.GetString(StringLookup.cp(38397), resourceCulture);
             }
         }
         
-        internal static string LocalizedText19 {
+        internal static string Validator_FunctionTestIntervalFixedMode {
             get {
                 return ResourceManager.GetString(StringLookup.cp(38302), resourceCulture);
             }
