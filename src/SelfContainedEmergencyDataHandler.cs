@@ -87,13 +87,13 @@ class SelfContainedEmergencyDataHandler : FeatureDataHandlerBase, IFileDataHandl
 			Model.EmFunctionTestInterval.Value,
 			Model.EmDurationTestInterval.Value);
 
-		var itemBattery = new FeatureItemData
+		var itemValues = new FeatureItemData
 		{
 			ItemName = FeatureSet.SelfContainedEmergency.Values,
 			FeatureData = values
 		};
 
-		data.ItemData.Add(itemBattery.ItemName, itemBattery);
+		data.ItemData.Add(itemValues.ItemName, itemValues);
 
 		var batteryCapacity = new DataTable(FeatureSet.SelfContainedEmergency.EmBatteryCapacity);
 		batteryCapacity.Columns.Add(FeatureSet.SelfContainedEmergency.EmBatteryCapacity, typeof(string));
@@ -238,8 +238,7 @@ class SelfContainedEmergencyDataHandler : FeatureDataHandlerBase, IFileDataHandl
 	private static byte GetWattHourValue(SelfContainedEmergencyViewModelData model, string capacityValue)
 	{
 		// Returns 0 when no option matches the string, through the default pair.
-		var batteryCapacityValue = model.GetBatteryCapacityOptions().FirstOrDefault(x => x.Value == capacityValue);
-		return batteryCapacityValue.Key;
+		return model.GetBatteryCapacityOptions().FirstOrDefault(x => x.Value == capacityValue).Key;
 	}
 
 	/// <summary>

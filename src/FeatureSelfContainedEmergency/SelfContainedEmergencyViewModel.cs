@@ -31,8 +31,7 @@ namespace FeatureSelfContainedEmergency
         {
             // The type is checked before events are detached, so a wrong model type throws and
             // leaves this instance subscribed.
-            var modelType = model as SelfContainedEmergencyViewModelData;
-            if (modelType == null)
+            if (!(model is SelfContainedEmergencyViewModelData))
                 throw new ArgumentException(Strings.SelfContainedEmergencyViewModel_Copy);
             UnsubscribeEvents();
 

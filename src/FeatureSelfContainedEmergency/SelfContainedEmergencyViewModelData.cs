@@ -141,11 +141,11 @@ namespace FeatureSelfContainedEmergency
         public override void Copy(FeatureViewModel model) // From Device to UI
         {
             base.Copy(model);
-            var model2 = (SelfContainedEmergencyViewModelData)model;
+            var emergencyModel = (SelfContainedEmergencyViewModelData)model;
 
-            EnableManualSelection = model2.EnableManualSelection;
-            BatteryTypeProperty = model2.BatteryTypeProperty;
-            BatteryTypeConfigurableProperty = model2.BatteryTypeConfigurableProperty;
+            EnableManualSelection = emergencyModel.EnableManualSelection;
+            BatteryTypeProperty = emergencyModel.BatteryTypeProperty;
+            BatteryTypeConfigurableProperty = emergencyModel.BatteryTypeConfigurableProperty;
         }
 
         /// <summary>
@@ -195,7 +195,7 @@ namespace FeatureSelfContainedEmergency
         /// </summary>
         public Dictionary<byte, string> GetBatteryCapacityOptions()
         {
-            var batteryCapacity = new Dictionary<byte, string>();
+            Dictionary<byte, string> batteryCapacity;
 
             // For BatteryType = 1, choose defaults for NiMH
             // For BatteryType = 2, choose defaults for NMC
